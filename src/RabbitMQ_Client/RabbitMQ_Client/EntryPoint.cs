@@ -34,7 +34,7 @@ namespace vs.com.galretro.dds.rabbitmq.client
             ConnectionFactory cf = new ConnectionFactory();
 
             string sRabbitMQServerAdr = ((Dictionary<string, object>)idcic.GlobalParamMap)["rabbitmq.server.address"].ToString();
-            cf.Uri = sRabbitMQServerAdr;
+            cf.Uri = new Uri(sRabbitMQServerAdr);
             cf.UserName = ((Dictionary<string, object>)idcic.GlobalParamMap)["rabbitmq.server.account"].ToString();
             cf.Password = ((Dictionary<string, object>)idcic.GlobalParamMap)["rabbitmq.server.password"].ToString();
             IConnection conn = cf.CreateConnection();
@@ -101,7 +101,7 @@ namespace vs.com.galretro.dds.rabbitmq.client
                 ConnectionFactory _cf = new ConnectionFactory();
 
 
-                _cf.Uri = sRabbitMQServerAdr;
+                _cf.Uri = new Uri(sRabbitMQServerAdr);
                 _cf.UserName = cf.UserName;
                 _cf.Password = cf.Password;
                 IConnection _conn = _cf.CreateConnection();
@@ -131,7 +131,7 @@ namespace vs.com.galretro.dds.rabbitmq.client
                 ConnectionFactory _cf = new ConnectionFactory();
 
 
-                _cf.Uri = sRabbitMQServerAdr;
+                _cf.Uri = new Uri(sRabbitMQServerAdr);
                 _cf.UserName = cf.UserName;
                 _cf.Password = cf.Password;
                 IConnection _conn = _cf.CreateConnection();
@@ -159,7 +159,7 @@ namespace vs.com.galretro.dds.rabbitmq.client
                 ConnectionFactory _cf = new ConnectionFactory();
 
 
-                _cf.Uri = sRabbitMQServerAdr;
+                _cf.Uri = new Uri(sRabbitMQServerAdr);
                 _cf.UserName = cf.UserName;
                 _cf.Password = cf.Password;
                 IConnection _conn = _cf.CreateConnection();
@@ -185,7 +185,7 @@ namespace vs.com.galretro.dds.rabbitmq.client
                 ConnectionFactory _cf = new ConnectionFactory();
 
 
-                _cf.Uri = sRabbitMQServerAdr;
+                _cf.Uri = new Uri(sRabbitMQServerAdr);
                 _cf.UserName = cf.UserName;
                 _cf.Password = cf.Password;
                 IConnection _conn = _cf.CreateConnection();
@@ -218,7 +218,7 @@ namespace vs.com.galretro.dds.rabbitmq.client
                 ConnectionFactory _cf = new ConnectionFactory();
 
 
-                _cf.Uri = sRabbitMQServerAdr;
+                _cf.Uri = new Uri(sRabbitMQServerAdr);
                 _cf.UserName = cf.UserName;
                 _cf.Password = cf.Password;
                 IConnection _conn = _cf.CreateConnection();

@@ -1,0 +1,6 @@
+namespace vs.com.galretro.dds.rabbitmq.client.itf
+{
+    public interface IRabbitMQClient
+    {
+    }
+}
