@@ -33,10 +33,10 @@ namespace vs.com.galretro.dds.rabbitmq.client
 
             ConnectionFactory cf = new ConnectionFactory();
 
-            string sRabbitMQServerAdr = ((Dictionary<string, object>)idcic.GlobalParamMap)["rabbitmq.server.address"].ToString();
+            string sRabbitMQServerAdr = idcic.GlobalParamMap["rabbitmq.server.address"].ToString();
             cf.Uri = new Uri(sRabbitMQServerAdr);
-            cf.UserName = ((Dictionary<string, object>)idcic.GlobalParamMap)["rabbitmq.server.account"].ToString();
-            cf.Password = ((Dictionary<string, object>)idcic.GlobalParamMap)["rabbitmq.server.password"].ToString();
+            cf.UserName = idcic.GlobalParamMap["rabbitmq.server.account"].ToString();
+            cf.Password = idcic.GlobalParamMap["rabbitmq.server.password"].ToString();
             IConnection conn = cf.CreateConnection();
             IModel channel = conn.CreateModel();
 
